@@ -1,10 +1,7 @@
 using EZ_Builder;
 using EZ_Builder.Config.Sub;
-using EZ_Builder.Controls;
-using EZ_Builder.Extensions;
 using EZ_Builder.Scripting;
 using EZ_Builder.UCForms;
-using EZ_Builder.UserFormAssets;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
