@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using EZ_Builder;
+using EZ_Builder.Config.Sub;
+using EZ_Builder.Scripting;
+using OmronHVCP_Plugin;
+using Xunit;
+
+/// <summary>
+/// Drives the plug-in as EZ-Builder does: PLUGINS_FOLDER\GUID is this test's output folder,
+/// which holds the plug-in's DLL and Script\hvcp.py. Needs MONO_IOMAP=all and a display.
+/// </summary>
+public class OmronHVCPTests
+{
+    static readonly string PluginFolder = Path.GetDirectoryName(new Uri(typeof(Omron_HVC_P).Assembly.CodeBase).LocalPath);
+    static readonly string Stubs = FindStubs(PluginFolder);
+    readonly string temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+
+    static string FindStubs(string folder)
+    {
+        while (!File.Exists(Path.Combine(folder, "stubs", "python.exe")))
+            folder = Path.GetDirectoryName(folder);
+        return Path.Combine(folder, "stubs");
+    }
+
+    static Omron_HVC_P Open(params string[] settings)
+    {
+        Constants.PLUGINS_FOLDER = Path.GetDirectoryName(PluginFolder);
+        PluginV1 cf = new PluginV1();
+        cf._pluginGUID = Path.GetFileName(PluginFolder);
+        foreach (string setting in settings)
+            cf.STORAGE[setting.Split('=')[0]] = setting.Substring(setting.IndexOf('=') + 1);
+        Omron_HVC_P plugin = new Omron_HVC_P();
+        plugin.SetConfiguration(cf);
+        return plugin;
+    }
+
+    /// <summary>The plug-in set up to read the camera view given as JSON.</summary>
+    Omron_HVC_P OpenOnView(string view, params string[] settings)
+    {
+        string port = Path.Combine(temp, "view.json");
+        File.WriteAllText(port, view);
+        return Open(new[] { "ComPort=" + port, "BaudRate=921600", "PythonPath=" + Stubs }.Concat(settings).ToArray());
+    }
+
+    static object Variable(string name)
+    {
+        return VariableManager.Variables[name].ToString();
+    }
+
+    static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
+    const string Face = @"{""coord_x"": 40, ""coord_y"": 50, ""detect_size"": 60, ""reliability"": 700,
+        ""face_orientation"": {""left_and_right_direction"": 3, ""vertical_angle"": 4, ""face_inclination_angle"": 5, ""reliability"": 600},
+        ""age_estimation"": {""age"": 29, ""reliability"": 500}, ""gender_estimation"": {""gender"": ""female"", ""reliability"": 800},
+        ""gaze_estimation"": {""left_and_right_angle"": 7, ""up_and_down_angle"": 8}, ""eyes_estimation"": {""eyes_head_left"": 9, ""eyes_head_right"": 10},
+        ""facial_expression"": {""expression"": ""surprise"", ""top_score"": 11, ""neg_pos_degree"": 12}, ""face_recognition"": {""user_id"": USER, ""score"": 13}}";
+    static readonly string View = @"{""body"": [{""coord_x"": 1, ""coord_y"": 2, ""detect_size"": 3, ""reliability"": 4}], ""hand"": [], ""face"": [" + Face.Replace("USER", "12") + "]}";
+
+    /// <summary>Opens ConfigForm through the Configure button and lets <paramref name="answer"/> fill and close it.</summary>
+    static void Configure(Omron_HVC_P plugin, Action<ConfigForm> answer)
+    {
+        using (Timer timer = new Timer { Interval = 50 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                ConfigForm dialog = Application.OpenForms.OfType<ConfigForm>().FirstOrDefault(f => f.Visible);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                answer(dialog);
+            };
+            timer.Start();
+            typeof(Omron_HVC_P).GetMethod("btnConfig_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, new object[] { null, EventArgs.Empty });
+        }
+    }
+
+    static void Fill(ConfigForm dialog, string button)
+    {
+        dialog.Controls["cmbComPort"].Text = "COM9";
+        ((ComboBox)dialog.Controls["cmbBaudRate"]).SelectedItem = "115200";
+        dialog.Controls["txtPythonPath"].Text = @"D:\Python";
+        dialog.Controls["txtAlbumPath"].Text = @"D:\Album";
+        ((Button)dialog.Controls[button]).PerformClick();
+    }
+
+    [Fact]
+    public void SetConfigurationKeepsStoredSettingsAndFillsDefaults()
+    {
+        Omron_HVC_P plugin = Open("ComPort=COM7", "BaudRate=921600", "baud=5");
+        var storage = plugin.GetConfiguration().STORAGE;
+        Assert.Equal("COM7", storage["ComPort"]);
+        Assert.Equal("5", storage["baud"]);
+        Assert.Equal(@"C:\Python27", storage["PythonPath"]);
+        Assert.Equal("0", storage["comp"]);
+        Assert.Equal("COM7", Omron_HVC_P.comport);
+        Assert.Equal("921600", Omron_HVC_P.baudrate);
+        Assert.Equal(new object[] { "Omron_Detect_All", "Omron_Detect_Options, [options]", "Omron_Detect_FRASX", "Omron_Detect_FRA" }, plugin.GetSupportedControlCommands());
+        Assert.Contains("COM port", ((EZ_Builder.UCForms.UC.UCHelpHover)plugin.Controls["ucHelpHover1"]).SetHelpText);
+        Assert.Contains("r - Face Recognition", plugin.Controls["txtOption"].Text);
+    }
+
+    [Fact]
+    public void ConfigureOkWritesTheDialogIntoConfigAndFields()
+    {
+        Omron_HVC_P plugin = Open("ComPort=COM3", "BaudRate=9600", @"PythonPath=C:\Python27");
+        Configure(plugin, dialog =>
+        {
+            Assert.Equal("COM3", dialog.Controls["cmbComPort"].Text);
+            Assert.Equal("9600", dialog.Controls["cmbBaudRate"].Text);
+            Fill(dialog, "btnOK");
+        });
+        var storage = plugin.GetConfiguration().STORAGE;
+        Assert.Equal(new object[] { "COM9", "-1", "115200", "2", @"D:\Python", @"D:\Album" },
+            new[] { "ComPort", "comp", "BaudRate", "baud", "PythonPath", "AlbumPath" }.Select(k => storage[k]));
+        Assert.Equal(new[] { "COM9", "-1", "115200", "2", @"D:\Python", @"D:\Album" },
+            new[] { Omron_HVC_P.comport, Omron_HVC_P.Comp, Omron_HVC_P.baudrate, Omron_HVC_P.baud, Omron_HVC_P.pythonpath, Omron_HVC_P.albumpath });
+    }
+
+    [Fact]
+    public void ConfigureCancelChangesNothing()
+    {
+        Omron_HVC_P plugin = Open("ComPort=COM3", "BaudRate=9600");
+        var before = new Dictionary<string, object>(plugin.GetConfiguration().STORAGE);
+        Configure(plugin, dialog => Fill(dialog, "btnCancel"));
+        Assert.Equal(before, plugin.GetConfiguration().STORAGE);
+        Assert.Equal("COM3", Omron_HVC_P.comport);
+        Assert.Equal("9600", Omron_HVC_P.baudrate);
+        Assert.Equal(@"C:\Python27", Omron_HVC_P.pythonpath);
+    }
+
+    [Fact]
+    public void DetectionPublishesRequestedValuesAndZeroesTheRest()
+    {
+        OpenOnView(View).SendCommand("Omron_Detect_Options", "bfas");
+        Assert.Equal("1", Variable("$Omron_body_Count"));
+        Assert.Equal("0", Variable("$Omron_Hands_Count"));
+        Assert.Equal("1", Variable("$Omron_face_Count"));
+        Assert.Equal("2", Variable("$Omron_body_CoordY"));
+        Assert.Equal("50", Variable("$Omron_face_CoordY"));
+        Assert.Equal("29", Variable("$Omron_age"));
+        Assert.Equal("female", Variable("$Omron_gender"));
+        Assert.Equal("", Variable("$Omron_expression"));
+        Assert.Equal("0", Variable("$Omron_gaze_UpDown"));
+        Assert.Equal("500", Variable("$Omron_user_id"));
+        Assert.Equal("", Variable("$Omron_Camera_Error"));
+    }
+
+    [Fact]
+    public void NoFaceSeenZeroesEveryFaceValue()
+    {
+        Omron_HVC_P plugin = OpenOnView(View);
+        plugin.SendCommand("Omron_Detect_All");
+        File.WriteAllText(Path.Combine(temp, "view.json"), @"{""body"": [], ""hand"": [], ""face"": []}");
+        plugin.SendCommand("Omron_Detect_FRASX");
+        Assert.Equal("0", Variable("$Omron_face_Count"));
+        Assert.Equal("0", Variable("$Omron_age"));
+        Assert.Equal("", Variable("$Omron_Recognized_Name"));
+        Assert.Equal("0", Variable("$Omron_body_CoordX"));
+        Assert.Equal("", Variable("$Omron_Camera_Error"));
+    }
+
+    [Fact]
+    public void RecognisedNameIsReadFromTheAlbumOnlyForIdsUnder500()
+    {
+        Directory.CreateDirectory(Path.Combine(temp, "album", "012"));
+        File.WriteAllText(Path.Combine(temp, "album", "012", "Userinfo.dat"), "12\0\0\nBob Smith\0\0\nnot the name\n");
+        Omron_HVC_P plugin = OpenOnView(View, "AlbumPath=" + Path.Combine(temp, "album"));
+        plugin.SendCommand("Omron_Detect_FRA");
+        Assert.Equal("12", Variable("$Omron_user_id"));
+        Assert.Equal("BobSmith", Variable("$Omron_Recognized_Name"));
+
+        File.WriteAllText(Path.Combine(temp, "view.json"), @"{""face"": [" + Face.Replace("USER", "512") + "]}");
+        plugin.SendCommand("Omron_Detect_Options", "r");
+        Assert.Equal("512", Variable("$Omron_user_id"));
+        Assert.Equal("BobSmith", Variable("$Omron_Recognized_Name"));
+        Assert.Equal("", plugin.stringGetRecognizedUserData(13, ""));
+    }
+
+    [Fact]
+    public void FailedReadSetsErrorLogsAndResetsEveryVariable()
+    {
+        Omron_HVC_P plugin = OpenOnView(View);
+        plugin.SendCommand("Omron_Detect_All");
+        Assert.Equal("1", Variable("$Omron_body_Count"));
+        File.Delete(Path.Combine(temp, "view.json"));
+        string log = Logged(() => plugin.SendCommand("Omron_Detect_All"));
+        Assert.Contains("error communicating with the Omron Sensor", log);
+        Assert.Equal("Error", Variable("$Omron_Camera_Error"));
+        Assert.Equal("0", Variable("$Omron_body_Count"));
+        Assert.Equal("0", Variable("$Omron_face_CoordY"));
+        Assert.Equal("500", Variable("$Omron_user_id"));
+    }
+
+    [Fact]
+    public void ParseJSONReplyNestsObjectsAndLists()
+    {
+        Dictionary<string, object> reply = new Omron_HVC_P().parseJSONReply(@"{""a"":{""b"":""x\u0041"",""c"":{""d"":7}},""list"":[""p"",2],""n"":5}");
+        Dictionary<string, object> a = (Dictionary<string, object>)reply["a"];
+        Assert.Equal("xA", a["b"]);
+        Assert.Equal("7", ((Dictionary<string, object>)a["c"])["d"]);
+        Assert.Equal(new object[] { "p", "2" }, (List<object>)reply["list"]);
+        Assert.Equal("5", reply["n"]);
+    }
+
+    [Fact]
+    public void LaunchButtonsLogTheirErrorWhereWindowsIsMissing()
+    {
+        Omron_HVC_P plugin = Open();
+        string log = Logged(() =>
+        {
+            foreach (string button in new[] { "btnLaunchOmron_Click", "btnLaunchFolder_Click" })
+                typeof(Omron_HVC_P).GetMethod(button, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, new object[] { null, EventArgs.Empty });
+        });
+        Assert.Contains("open the HVCDemoE.exe", log);
+        Assert.Contains("error attemping to open the Plugin folder.", log);
+    }
+}
