@@ -108,6 +108,7 @@ namespace EZ_Builder.UCForms.UC
             mark.Text = "?";
             mark.Dock = DockStyle.Fill;
             mark.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            tip.ShowAlways = true;
             Controls.Add(mark);
         }
 
