@@ -73,6 +73,7 @@ public partial class OmronHVCPTests
     /// <summary>Opens ConfigForm through the Configure button and lets <paramref name="answer"/> fill and close it.</summary>
     static void Configure(Omron_HVC_P plugin, Action<ConfigForm> answer)
     {
+        bool answered = false;
         using (Timer timer = new Timer { Interval = 50 })
         {
             timer.Tick += (sender, e) =>
@@ -81,10 +82,12 @@ public partial class OmronHVCPTests
                 if (dialog == null)
                     return;
                 timer.Stop();
+                answered = true;
                 answer(dialog);
             };
             timer.Start();
             typeof(Omron_HVC_P).GetMethod("btnConfig_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, new object[] { null, EventArgs.Empty });
         }
+        Assert.True(answered, "the settings dialog did not open");
     }
 }
