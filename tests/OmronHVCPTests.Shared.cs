@@ -11,7 +11,7 @@ using OmronHVCP_Plugin;
 using Xunit;
 
 /// <summary>
-/// Helpers shared by both parts' tests, each built against its own part.
+/// The helpers and tests that both parts share, each built against its own part.
 /// Drives the plug-in as EZ-Builder does: PLUGINS_FOLDER\GUID is this test's output folder,
 /// which holds the plug-in's DLL and Script\hvcp.py. Needs MONO_IOMAP=all and a display.
 /// </summary>
@@ -48,9 +48,10 @@ public partial class OmronHVCPTests
         return Open(new[] { "ComPort=" + port, "BaudRate=921600", "PythonPath=" + Stubs }.Concat(settings).ToArray());
     }
 
+    /// <summary>A script variable by its name in part 001; this part's names end in Suffix.</summary>
     static object Variable(string name)
     {
-        return VariableManager.Variables[name].ToString();
+        return VariableManager.Variables[name + Suffix].ToString();
     }
 
     static string Logged(Action action)
@@ -89,5 +90,45 @@ public partial class OmronHVCPTests
             typeof(Omron_HVC_P).GetMethod("btnConfig_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, new object[] { null, EventArgs.Empty });
         }
         Assert.True(answered, "the settings dialog did not open");
+    }
+
+    [Fact]
+    public void ConfigureCancelChangesNothing()
+    {
+        Omron_HVC_P plugin = Open("ComPort=COM3", "BaudRate=9600");
+        var before = new Dictionary<string, object>(plugin.GetConfiguration().STORAGE);
+        Configure(plugin, dialog => Fill(dialog, "btnCancel"));
+        Assert.Equal(before, plugin.GetConfiguration().STORAGE);
+        Assert.Equal("COM3", Omron_HVC_P.comport);
+        Assert.Equal("9600", Omron_HVC_P.baudrate);
+        Assert.Equal(@"C:\Python27", Omron_HVC_P.pythonpath);
+    }
+
+    [Fact]
+    public void DetectionPublishesRequestedValuesAndZeroesTheRest()
+    {
+        OpenOnView(View).SendCommand("Omron_Detect_Options", "bfas");
+        Assert.Equal("1", Variable("$Omron_body_Count"));
+        Assert.Equal("0", Variable("$Omron_Hands_Count"));
+        Assert.Equal("1", Variable("$Omron_face_Count"));
+        Assert.Equal("2", Variable("$Omron_body_CoordY"));
+        Assert.Equal("50", Variable("$Omron_face_CoordY"));
+        Assert.Equal("29", Variable("$Omron_age"));
+        Assert.Equal("female", Variable("$Omron_gender"));
+        Assert.Equal("", Variable("$Omron_expression"));
+        Assert.Equal("0", Variable("$Omron_gaze_UpDown"));
+        Assert.Equal("500", Variable("$Omron_user_id"));
+        Assert.Equal("", Variable("$Omron_Camera_Error"));
+    }
+
+    [Fact]
+    public void ParseJSONReplyNestsObjectsAndLists()
+    {
+        Dictionary<string, object> reply = new Omron_HVC_P().parseJSONReply(@"{""a"":{""b"":""x\u0041"",""c"":{""d"":7}},""list"":[""p"",2],""n"":5}");
+        Dictionary<string, object> a = (Dictionary<string, object>)reply["a"];
+        Assert.Equal("xA", a["b"]);
+        Assert.Equal("7", ((Dictionary<string, object>)a["c"])["d"]);
+        Assert.Equal(new object[] { "p", "2" }, (List<object>)reply["list"]);
+        Assert.Equal("5", reply["n"]);
     }
 }

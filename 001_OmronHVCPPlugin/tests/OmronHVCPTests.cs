@@ -9,6 +9,9 @@ using Xunit;
 
 public partial class OmronHVCPTests
 {
+    /// <summary>The end of every script variable's name in this part.</summary>
+    const string Suffix = "";
+
     static void Fill(ConfigForm dialog, string button)
     {
         dialog.Controls["cmbComPort"].Text = "COM9";
@@ -49,35 +52,6 @@ public partial class OmronHVCPTests
             new[] { "ComPort", "comp", "BaudRate", "baud", "PythonPath", "AlbumPath" }.Select(k => storage[k]));
         Assert.Equal(new[] { "COM9", "-1", "115200", "2", @"D:\Python", @"D:\Album" },
             new[] { Omron_HVC_P.comport, Omron_HVC_P.Comp, Omron_HVC_P.baudrate, Omron_HVC_P.baud, Omron_HVC_P.pythonpath, Omron_HVC_P.albumpath });
-    }
-
-    [Fact]
-    public void ConfigureCancelChangesNothing()
-    {
-        Omron_HVC_P plugin = Open("ComPort=COM3", "BaudRate=9600");
-        var before = new Dictionary<string, object>(plugin.GetConfiguration().STORAGE);
-        Configure(plugin, dialog => Fill(dialog, "btnCancel"));
-        Assert.Equal(before, plugin.GetConfiguration().STORAGE);
-        Assert.Equal("COM3", Omron_HVC_P.comport);
-        Assert.Equal("9600", Omron_HVC_P.baudrate);
-        Assert.Equal(@"C:\Python27", Omron_HVC_P.pythonpath);
-    }
-
-    [Fact]
-    public void DetectionPublishesRequestedValuesAndZeroesTheRest()
-    {
-        OpenOnView(View).SendCommand("Omron_Detect_Options", "bfas");
-        Assert.Equal("1", Variable("$Omron_body_Count"));
-        Assert.Equal("0", Variable("$Omron_Hands_Count"));
-        Assert.Equal("1", Variable("$Omron_face_Count"));
-        Assert.Equal("2", Variable("$Omron_body_CoordY"));
-        Assert.Equal("50", Variable("$Omron_face_CoordY"));
-        Assert.Equal("29", Variable("$Omron_age"));
-        Assert.Equal("female", Variable("$Omron_gender"));
-        Assert.Equal("", Variable("$Omron_expression"));
-        Assert.Equal("0", Variable("$Omron_gaze_UpDown"));
-        Assert.Equal("500", Variable("$Omron_user_id"));
-        Assert.Equal("", Variable("$Omron_Camera_Error"));
     }
 
     [Fact]
@@ -124,17 +98,6 @@ public partial class OmronHVCPTests
         Assert.Equal("0", Variable("$Omron_body_Count"));
         Assert.Equal("0", Variable("$Omron_face_CoordY"));
         Assert.Equal("500", Variable("$Omron_user_id"));
-    }
-
-    [Fact]
-    public void ParseJSONReplyNestsObjectsAndLists()
-    {
-        Dictionary<string, object> reply = new Omron_HVC_P().parseJSONReply(@"{""a"":{""b"":""x\u0041"",""c"":{""d"":7}},""list"":[""p"",2],""n"":5}");
-        Dictionary<string, object> a = (Dictionary<string, object>)reply["a"];
-        Assert.Equal("xA", a["b"]);
-        Assert.Equal("7", ((Dictionary<string, object>)a["c"])["d"]);
-        Assert.Equal(new object[] { "p", "2" }, (List<object>)reply["list"]);
-        Assert.Equal("5", reply["n"]);
     }
 
     [Fact]

@@ -8,6 +8,9 @@ using Xunit;
 
 public partial class OmronHVCPTests
 {
+    /// <summary>The end of every script variable's name in this part.</summary>
+    const string Suffix = "_2";
+
     static void Fill(ConfigForm dialog, string button)
     {
         dialog.Controls["cmbComPort"].Text = "COM9";
@@ -50,47 +53,18 @@ public partial class OmronHVCPTests
     }
 
     [Fact]
-    public void ConfigureCancelChangesNothing()
-    {
-        Omron_HVC_P plugin = Open("ComPort=COM3", "BaudRate=9600");
-        var before = new Dictionary<string, object>(plugin.GetConfiguration().STORAGE);
-        Configure(plugin, dialog => Fill(dialog, "btnCancel"));
-        Assert.Equal(before, plugin.GetConfiguration().STORAGE);
-        Assert.Equal("COM3", Omron_HVC_P.comport);
-        Assert.Equal("9600", Omron_HVC_P.baudrate);
-        Assert.Equal(@"C:\Python27", Omron_HVC_P.pythonpath);
-    }
-
-    [Fact]
-    public void DetectionPublishesRequestedValuesAndZeroesTheRest()
-    {
-        OpenOnView(View).SendCommand("Omron_Detect_Options", "bfas");
-        Assert.Equal("1", Variable("$Omron_body_Count_2"));
-        Assert.Equal("0", Variable("$Omron_Hands_Count_2"));
-        Assert.Equal("1", Variable("$Omron_face_Count_2"));
-        Assert.Equal("2", Variable("$Omron_body_CoordY_2"));
-        Assert.Equal("50", Variable("$Omron_face_CoordY_2"));
-        Assert.Equal("29", Variable("$Omron_age_2"));
-        Assert.Equal("female", Variable("$Omron_gender_2"));
-        Assert.Equal("", Variable("$Omron_expression_2"));
-        Assert.Equal("0", Variable("$Omron_gaze_UpDown_2"));
-        Assert.Equal("500", Variable("$Omron_user_id_2"));
-        Assert.Equal("", Variable("$Omron_Camera_Error_2"));
-    }
-
-    [Fact]
     public void NoFaceSeenZeroesEveryFaceValue()
     {
         Omron_HVC_P plugin = OpenOnView(View);
         plugin.SendCommand("Omron_Detect_All");
         File.WriteAllText(Path.Combine(temp, "view.json"), @"{""body"": [], ""hand"": [], ""face"": []}");
         plugin.SendCommand("Omron_Detect_FRASX");
-        Assert.Equal("0", Variable("$Omron_face_Count_2"));
-        Assert.Equal("0", Variable("$Omron_age_2"));
-        Assert.Equal("0", Variable("$Omron_user_id_2"));
-        Assert.Equal("", Variable("$Omron_Recognized_Name_2"));
-        Assert.Equal("0", Variable("$Omron_body_CoordX_2"));
-        Assert.Equal("", Variable("$Omron_Camera_Error_2"));
+        Assert.Equal("0", Variable("$Omron_face_Count"));
+        Assert.Equal("0", Variable("$Omron_age"));
+        Assert.Equal("0", Variable("$Omron_user_id"));
+        Assert.Equal("", Variable("$Omron_Recognized_Name"));
+        Assert.Equal("0", Variable("$Omron_body_CoordX"));
+        Assert.Equal("", Variable("$Omron_Camera_Error"));
     }
 
     [Fact]
@@ -101,13 +75,13 @@ public partial class OmronHVCPTests
         File.WriteAllText(Path.Combine(album, "Userinfo.dat"), "12\0\0\nBob Smith\0\0\nnot the name\n");
         Omron_HVC_P plugin = OpenOnView(View);
         plugin.SendCommand("Omron_Detect_All");
-        Assert.Equal("12", Variable("$Omron_user_id_2"));
-        Assert.Equal("BobSmith", Variable("$Omron_Recognized_Name_2"));
+        Assert.Equal("12", Variable("$Omron_user_id"));
+        Assert.Equal("BobSmith", Variable("$Omron_Recognized_Name"));
 
         File.WriteAllText(Path.Combine(temp, "view.json"), @"{""face"": [" + Face.Replace("USER", "512") + "]}");
         plugin.SendCommand("Omron_Detect_Options", "r");
-        Assert.Equal("512", Variable("$Omron_user_id_2"));
-        Assert.Equal("BobSmith", Variable("$Omron_Recognized_Name_2"));
+        Assert.Equal("512", Variable("$Omron_user_id"));
+        Assert.Equal("BobSmith", Variable("$Omron_Recognized_Name"));
         Assert.Equal("", plugin.stringGetRecognizedUserData(13, Path.GetDirectoryName(album)));
     }
 
@@ -116,21 +90,10 @@ public partial class OmronHVCPTests
     {
         Omron_HVC_P plugin = OpenOnView(View);
         plugin.SendCommand("Omron_Detect_All");
-        Assert.Equal("", Variable("$Omron_Camera_Error_2"));
+        Assert.Equal("", Variable("$Omron_Camera_Error"));
         File.Delete(Path.Combine(temp, "view.json"));
         string log = Logged(() => plugin.SendCommand("Omron_Detect_All"));
         Assert.Contains("error communicating with the Omron Sensor", log);
-        Assert.Equal("Error", Variable("$Omron_Camera_Error_2"));
-    }
-
-    [Fact]
-    public void ParseJSONReplyNestsObjectsAndLists()
-    {
-        Dictionary<string, object> reply = new Omron_HVC_P().parseJSONReply(@"{""a"":{""b"":""x\u0041"",""c"":{""d"":7}},""list"":[""p"",2],""n"":5}");
-        Dictionary<string, object> a = (Dictionary<string, object>)reply["a"];
-        Assert.Equal("xA", a["b"]);
-        Assert.Equal("7", ((Dictionary<string, object>)a["c"])["d"]);
-        Assert.Equal(new object[] { "p", "2" }, (List<object>)reply["list"]);
-        Assert.Equal("5", reply["n"]);
+        Assert.Equal("Error", Variable("$Omron_Camera_Error"));
     }
 }
