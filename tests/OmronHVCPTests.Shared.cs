@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -118,6 +119,16 @@ public partial class OmronHVCPTests
         Assert.Equal("", Variable("$Omron_expression"));
         Assert.Equal("0", Variable("$Omron_gaze_UpDown"));
         Assert.Equal("500", Variable("$Omron_user_id"));
+        Assert.Equal("", Variable("$Omron_Camera_Error"));
+
+        // A helper that writes more to standard error than a pipe holds is still read to its end.
+        string python = Path.Combine(temp, "python.exe");
+        File.WriteAllText(python, "#!/bin/sh\npython3 -c 'import sys; sys.stderr.write(\"warning\\n\" * 20000)'\nexec python3 \"$@\"\n");
+        Process.Start("chmod", "+x " + python).WaitForExit();
+        Omron_HVC_P warned = OpenOnView(View, "PythonPath=" + temp);
+        System.Threading.Thread detection = new System.Threading.Thread(() => warned.SendCommand("Omron_Detect_Options", "bfas")) { IsBackground = true };
+        detection.Start();
+        Assert.True(detection.Join(30000), "the detection hangs");
         Assert.Equal("", Variable("$Omron_Camera_Error"));
     }
 

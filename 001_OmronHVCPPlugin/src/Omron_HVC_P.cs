@@ -162,8 +162,8 @@ namespace OmronHVCP_Plugin
         /// <summary>
         /// Runs the helper script with the stored port, baud rate and option letters. It then
         /// parses its output and publishes each reading as a script variable. Any failure in
-        /// parsing or key lookup falls to the catch block, which zeroes every variable and sets
-        /// $Omron_Camera_Error to "Error".
+        /// starting the helper, parsing or key lookup falls to the catch block, which zeroes every
+        /// variable and sets $Omron_Camera_Error to "Error".
         /// </summary>
         private void run_cmd(string optionList)
         {
@@ -189,36 +189,39 @@ namespace OmronHVCP_Plugin
 
             string jsonData = "";
             int end;
-            using (Process process1 = Process.Start(start))
+            try
             {
-                using (StreamReader reader = process1.StandardOutput)
+                using (Process process1 = Process.Start(start))
                 {
-                    // ReadToEnd returns only when the helper script closes its output. SendCommand
-                    // therefore blocks its caller for the whole sensor run.
-                    jsonData = reader.ReadToEnd();
+                    // Standard error is drained alongside, so a helper that writes a lot to it
+                    // cannot block before its output ends.
+                    process1.StandardError.ReadToEndAsync();
+                    using (StreamReader reader = process1.StandardOutput)
+                    {
+                        // ReadToEnd returns only when the helper script closes its output. SendCommand
+                        // therefore blocks its caller for the whole sensor run.
+                        jsonData = reader.ReadToEnd();
                     
-                    jsonData = jsonData + Environment.NewLine;
-                    // The helper prints Python-style text with single quotes, so they are turned
-                    // into double quotes before ParseJSON reads it. Any apostrophe inside a value
-                    // is changed the same way.
-                    jsonData = jsonData.Replace("'", "\"");
-                    // The leading label becomes the key "Detection" and an opening brace. Without
-                    // this label, root has no "Detection" entry, the indexing below throws, and
-                    // the catch block resets every variable.
-                    jsonData = jsonData.Replace("Detection execution:", "{\"Detection\":");
-                    // Closes the brace opened by the replacement above, so the outer object is
-                    // balanced for ParseJSON.
-                    jsonData = jsonData + "}";
+                        jsonData = jsonData + Environment.NewLine;
+                        // The helper prints Python-style text with single quotes, so they are turned
+                        // into double quotes before ParseJSON reads it. Any apostrophe inside a value
+                        // is changed the same way.
+                        jsonData = jsonData.Replace("'", "\"");
+                        // The leading label becomes the key "Detection" and an opening brace. Without
+                        // this label, root has no "Detection" entry, the indexing below throws, and
+                        // the catch block resets every variable.
+                        jsonData = jsonData.Replace("Detection execution:", "{\"Detection\":");
+                        // Closes the brace opened by the replacement above, so the outer object is
+                        // balanced for ParseJSON.
+                        jsonData = jsonData + "}";
                     
 
                     
+                    }
                 }
-            }
            
 
             
-            try
-            {
                 // Every value ParseJSON returns is raw text between delimiters, including spaces.
                 // That is why each value below is passed through Replace(" ", "").
                 Dictionary<string,object> root =  ParseJSON(jsonData, 0, out end);
@@ -807,6 +810,7 @@ namespace OmronHVCP_Plugin
                 Process plugin_EXE_PROCESS = new Process();// creating process
                 plugin_EXE_PROCESS.StartInfo.FileName = "C:\\Users\\Public\\Documents\\EZ-Builder\\Plugins\\d42aefd8-17e4-470b-ae5a-fabdd747035d\\EvaluationSoftware_rev.2.4.1\\HVCDemoE.exe";
                 plugin_EXE_PROCESS.Start();
+                plugin_EXE_PROCESS.Dispose();
             }
             catch
             {
@@ -825,6 +829,7 @@ namespace OmronHVCP_Plugin
                 Process plugin_EXE_PROCESS = new Process();// creating process
                 plugin_EXE_PROCESS.StartInfo.FileName = "C:\\Users\\Public\\Documents\\EZ-Builder\\Plugins\\d42aefd8-17e4-470b-ae5a-fabdd747035d";
                 plugin_EXE_PROCESS.Start();
+                plugin_EXE_PROCESS.Dispose();
             }
             catch
             {

@@ -98,6 +98,9 @@ public partial class OmronHVCPTests
         Assert.Equal("0", Variable("$Omron_body_Count"));
         Assert.Equal("0", Variable("$Omron_face_CoordY"));
         Assert.Equal("500", Variable("$Omron_user_id"));
+
+        Omron_HVC_P unstarted = Open("ComPort=COM3", "BaudRate=921600", "PythonPath=" + Path.Combine(temp, "none"));
+        Assert.Contains("error communicating with the Omron Sensor", Logged(() => unstarted.SendCommand("Omron_Detect_All")));
     }
 
     [Fact]

@@ -113,35 +113,35 @@ namespace OmronHVCP_Plugin
             process.StartInfo = start;
             string myOutString = "";
             
-            using (Process process2 = Process.Start(start))
-            {
-                using (StreamReader reader = process2.StandardOutput)
-                {
-                    // Read the whole of standard output before the process is disposed. Standard
-                    // error is redirected but never read, so a script that writes a lot to it
-                    // could block before standard output ends.
-                    myOutString = reader.ReadToEnd();
-                    myOutString += System.Environment.NewLine;
-                    // The script prints a Python-style dict with single quotes. Swapping them for
-                    // double quotes lets ParseJSON find the string bounds; a quote inside a value
-                    // would break this.
-                    myOutString = myOutString.Replace("'", @"""");
-                    // Wrapping the output as {"Detection": ... } gives it one top-level key, so
-                    // the lookup of jsonDecode["Detection"] can find the detection dict.
-                    myOutString = myOutString.Replace("Detection execution:", @"{""Detection"":");
-                    // Closes the brace opened by the replacement above. Without the "Detection
-                    // execution:" marker, the output gains an unmatched closing brace, and the
-                    // lookups below fail into the catch.
-                    myOutString += @"}";
-
-                }
-            }
-
-            int end;
-            
-            
             try
             {
+                using (Process process2 = Process.Start(start))
+                {
+                    // Standard error is drained alongside, so a script that writes a lot to it
+                    // cannot block before standard output ends.
+                    process2.StandardError.ReadToEndAsync();
+                    using (StreamReader reader = process2.StandardOutput)
+                    {
+                        // Read the whole of standard output before the process is disposed.
+                        myOutString = reader.ReadToEnd();
+                        myOutString += System.Environment.NewLine;
+                        // The script prints a Python-style dict with single quotes. Swapping them for
+                        // double quotes lets ParseJSON find the string bounds; a quote inside a value
+                        // would break this.
+                        myOutString = myOutString.Replace("'", @"""");
+                        // Wrapping the output as {"Detection": ... } gives it one top-level key, so
+                        // the lookup of jsonDecode["Detection"] can find the detection dict.
+                        myOutString = myOutString.Replace("Detection execution:", @"{""Detection"":");
+                        // Closes the brace opened by the replacement above. Without the "Detection
+                        // execution:" marker, the output gains an unmatched closing brace, and the
+                        // lookups below fail into the catch.
+                        myOutString += @"}";
+
+                    }
+                }
+
+                int end;
+
                 // Every cast and key lookup in this block throws on an unexpected shape, such as a
                 // missing "body" key or a list where a dict is expected. The catch turns any of
                 // these into the "Error" value of $Omron_Camera_Error_2.

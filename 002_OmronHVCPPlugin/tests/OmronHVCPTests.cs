@@ -95,5 +95,8 @@ public partial class OmronHVCPTests
         string log = Logged(() => plugin.SendCommand("Omron_Detect_All"));
         Assert.Contains("error communicating with the Omron Sensor", log);
         Assert.Equal("Error", Variable("$Omron_Camera_Error"));
+
+        Omron_HVC_P unstarted = Open("ComPort=COM3", "BaudRate=921600", "PythonPath=" + Path.Combine(temp, "none"));
+        Assert.Contains("error communicating with the Omron Sensor", Logged(() => unstarted.SendCommand("Omron_Detect_All")));
     }
 }
