@@ -501,66 +501,66 @@ namespace OmronHVCP_Plugin
             
             try
             {
-                string value = "";
-                int aa = UserID.ToString().Length;
+                string user = "";
+                int numberofDigits = UserID.ToString().Length;
 
-                string temp1 = "";
+                string number = "";
                 // Pads the ID to three digits, for example 7 becomes "007" and 42 becomes "042".
-                // For four or more digits, temp1 stays empty, int.Parse("") then throws, and the
+                // For four or more digits, number stays empty, int.Parse("") then throws, and the
                 // method returns "".
-                if (aa == 1)
+                if (numberofDigits == 1)
                 {
-                    temp1 = "00" + UserID.ToString();
+                    number = "00" + UserID.ToString();
                 }
-                if (aa == 2)
+                if (numberofDigits == 2)
                 {
-                    temp1 = "0" + UserID.ToString();
+                    number = "0" + UserID.ToString();
                 }
-                if (aa == 3)
+                if (numberofDigits == 3)
                 {
-                    temp1 = UserID.ToString();
+                    number = UserID.ToString();
                 }
-                bool OnOff = false;
-                filepath = albumpath + "\\" + temp1 + "\\Userinfo.dat";
-                string DATA = "";
-                OnOff = false;
-                int temp2 = 0;
+                bool foundID = false;
+                filepath = albumpath + "\\" + number + "\\Userinfo.dat";
+                string line = "";
+                foundID = false;
+                int count = 0;
                 using (StreamReader reader = new StreamReader(filepath, Encoding.GetEncoding("windows-1252")))
                 {
-                    while ((DATA = reader.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
 
                         // NUL padding and spaces are stripped from each line, so a matched name is
                         // returned with its spaces removed as well.
-                        DATA = DATA.Replace('\0', ' ');
-                        DATA = DATA.Replace(" ", "");
+                        line = line.Replace('\0', ' ');
+                        line = line.Replace(" ", "");
                         // Lines are compared with the unpadded ID, for example "7", not "007".
-                        if (DATA == int.Parse(temp1).ToString())
+                        if (line == int.Parse(number).ToString())
                         {
-                            OnOff = true;
-                            // After the ID line, temp2 is 1 and the increment below makes it 2.
+                            foundID = true;
+                            // After the ID line, count is 1 and the increment below makes it 2.
                             // The very next line that is not the ID is then returned as the name.
                             // If that next line equals the ID again, the count restarts.
-                            temp2 = 1;
+                            count = 1;
                         }
                         else
                         {
-                            if (OnOff == true)
+                            if (foundID == true)
                             {
-                                if (temp2 == 2)
+                                if (count == 2)
                                 {
-                                    temp2 = 2;
-                                    value = DATA;
+                                    count = 2;
+                                    user = line;
                                     break;
                                 }
 
                             }
                         }
-                        temp2++;
+                        count++;
                     }
                     reader.Close();
                 }
-                return value;
+                return user;
             }
             catch (Exception)
             {

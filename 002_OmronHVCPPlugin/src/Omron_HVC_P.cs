@@ -404,30 +404,30 @@ namespace OmronHVCP_Plugin
                 bool foundID = false;
                 filepath = filepath + @"\" + number + @"\" + @"Userinfo.dat";
 
-                string sTemp;
+                string line;
 
                 foundID = false;
                 int count = 0;
                 // A missing file or folder throws here, and the catch returns an empty name.
                 using (StreamReader srFile = new StreamReader(filepath, Encoding.GetEncoding("windows-1252")))
                 {
-                    while ((sTemp = srFile.ReadLine()) != null)
+                    while ((line = srFile.ReadLine()) != null)
                     {
                         // NUL bytes are turned into spaces and then all spaces are removed, so
                         // fixed-width padded fields compare as plain text.
-                        sTemp = sTemp.Replace('\0', ' ');
-                        sTemp = sTemp.Replace(" ", "");
+                        line = line.Replace('\0', ' ');
+                        line = line.Replace(" ", "");
                         // The id is matched in its unpadded form, for example "7" and not "007". A
                         // line matching the id sets count to 1, and the count++ below raises it to
-                        // 2. The name is then the second line after the id line.
-                        if (sTemp == (int.Parse(number).ToString()))
+                        // 2. The name is then the line right after the id line.
+                        if (line == (int.Parse(number).ToString()))
                         {
                             foundID = true; count = 1;
                         }
                         else if (foundID && count == 2)
                         {
                             count = 2;
-                            user = sTemp;
+                            user = line;
                             break;
                         }
                         count++;
