@@ -337,19 +337,19 @@ namespace OmronHVCP_Plugin
                     }
                     if (optionList.Contains("r"))
                     {
-                        Dictionary<string, object> Reconize_Facial = (Dictionary<string, object>)face["face_recognition"];
-                        VariableManager.SetVariable("$Omron_user_id", Reconize_Facial["user_id"].ToString().Replace(" ", ""));
-                        VariableManager.SetVariable("$Omron_recognition_score", Reconize_Facial["score"].ToString().Replace(" ", ""));
+                        Dictionary<string, object> face_Recognition = (Dictionary<string, object>)face["face_recognition"];
+                        VariableManager.SetVariable("$Omron_user_id", face_Recognition["user_id"].ToString().Replace(" ", ""));
+                        VariableManager.SetVariable("$Omron_recognition_score", face_Recognition["score"].ToString().Replace(" ", ""));
                         VariableManager.SetVariable("$Omron_Camera_Error", "");
                         // Names are looked up only for IDs below 500. When recognition is not
                         // requested, $Omron_user_id is set to 500, so within this code 500 marks
                         // "no user". A non-numeric user_id makes int.Parse throw, which sends
                         // control to the catch block.
-                        if (int.Parse(Reconize_Facial["user_id"].ToString().Replace(" ", "")) < 500)
+                        if (int.Parse(face_Recognition["user_id"].ToString().Replace(" ", "")) < 500)
                         {
-                            VariableManager.SetVariable("$Omron_Recognized_Name", stringGetRecognizedUserData(int.Parse(Reconize_Facial["user_id"].ToString().Replace(" ", "")), filepath));
+                            VariableManager.SetVariable("$Omron_Recognized_Name", stringGetRecognizedUserData(int.Parse(face_Recognition["user_id"].ToString().Replace(" ", "")), filepath));
                         }
-                        Reconize_Facial.Clear();
+                        face_Recognition.Clear();
                     }
                     else
                     {
