@@ -584,9 +584,9 @@ namespace OmronHVCP_Plugin
             Dictionary<String, Object> jsonDict = new Dictionary<string, object>();
             bool escape_character = false;
             bool escape_value = false;
-            bool opened1 = false;
+            bool in_string = false;
             string key = null;
-            int end1;
+            int inner_end;
             var sb = new StringBuilder();
             Dictionary<String, Object> inner_dict = null;
             List<Object> inner_array = null;
@@ -611,8 +611,8 @@ namespace OmronHVCP_Plugin
                     {
                         // Quote characters are never appended. For plain values, the text between
                         // quotes stays in sb until the next ',', '}' or ':' reads it.
-                        opened1 = !opened1;
-                        if (!opened1 && inner_array != null)
+                        in_string = !in_string;
+                        if (!in_string && inner_array != null)
                         {
 
                             inner_array.Add(DecodeString(regex, sb.ToString()));
@@ -620,17 +620,17 @@ namespace OmronHVCP_Plugin
                         }
                         continue;
                     }
-                    else if (!opened1)
+                    else if (!in_string)
                     {
                         switch (c)
                         {
                             case '{':
                                 // The opening brace of this object is skipped. A brace anywhere
                                 // else starts a nested object, and parsing resumes after its
-                                // closing brace, at end1.
+                                // closing brace, at inner_end.
                                 if (i != start)
                                 {
-                                    inner_dict = ParseJSON(json, i, out end1);
+                                    inner_dict = ParseJSON(json, i, out inner_end);
 
                                     if (inner_array != null) inner_array.Add(inner_dict);
                                     else
@@ -638,7 +638,7 @@ namespace OmronHVCP_Plugin
                                         jsonDict.Add(key, inner_dict);
                                         key = null;
                                     }
-                                    i = end1;
+                                    i = inner_end;
                                 }
                                 continue;
                             case '}':

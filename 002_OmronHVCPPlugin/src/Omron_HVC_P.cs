@@ -464,8 +464,8 @@ namespace OmronHVCP_Plugin
         private Dictionary<string, object> ParseJSON(string json, int start, out int end)
         {
             Dictionary<string, object> jsonNode = new Dictionary<string, object>();
-            bool inquote = false;
-            bool ignore = false;
+            bool escaping = false;
+            bool escaped = false;
             bool inString = false;
             string name = null;
             int index;
@@ -479,8 +479,8 @@ namespace OmronHVCP_Plugin
                 char ch = json[i];
                 // A backslash toggles escape mode, so the next character is appended as-is, even
                 // if it is a quote or a structural character.
-                if (ch == '\\') inquote = !inquote;
-                if (!inquote)
+                if (ch == '\\') escaping = !escaping;
+                if (!escaping)
                 {
                     if (ch == '\"')
                     {
@@ -574,11 +574,11 @@ namespace OmronHVCP_Plugin
                 sb.Append(ch);
                 // Ends escape mode one character after the backslash, so only one character is
                 // escaped.
-                if (ignore) inquote = false;
-                if (inquote)
-                    ignore = true;
+                if (escaped) escaping = false;
+                if (escaping)
+                    escaped = true;
                 else
-                    ignore = false;
+                    escaped = false;
             }
             // Input with no closing brace still returns what was parsed so far, with end set to
             // the last index.
