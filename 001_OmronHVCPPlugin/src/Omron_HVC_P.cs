@@ -174,7 +174,7 @@ namespace OmronHVCP_Plugin
             argument = argument + " -o " + QuoteArgument(optionList);
             ProcessStartInfo start = new ProcessStartInfo();
             start.FileName = pythonpath + @"\python.exe";
-            start.Arguments = string.Format("{0}", argument);
+            start.Arguments = argument;
 
 
             // Redirecting output requires UseShellExecute to be false.
@@ -183,20 +183,16 @@ namespace OmronHVCP_Plugin
             start.UseShellExecute = false;
             start.CreateNoWindow = true;
 
-
-            Process process = new Process();
-            process.StartInfo = start;
-
             string jsonData = "";
             int end;
             try
             {
-                using (Process process1 = Process.Start(start))
+                using (Process process = Process.Start(start))
                 {
                     // Standard error is drained alongside, so a helper that writes a lot to it
                     // cannot block before its output ends.
-                    process1.StandardError.ReadToEndAsync();
-                    using (StreamReader reader = process1.StandardOutput)
+                    process.StandardError.ReadToEndAsync();
+                    using (StreamReader reader = process.StandardOutput)
                     {
                         // ReadToEnd returns only when the helper script closes its output. SendCommand
                         // therefore blocks its caller for the whole sensor run.
@@ -807,10 +803,10 @@ namespace OmronHVCP_Plugin
         {
             try
             {
-                Process plugin_EXE_PROCESS = new Process();// creating process
-                plugin_EXE_PROCESS.StartInfo.FileName = "C:\\Users\\Public\\Documents\\EZ-Builder\\Plugins\\d42aefd8-17e4-470b-ae5a-fabdd747035d\\EvaluationSoftware_rev.2.4.1\\HVCDemoE.exe";
-                plugin_EXE_PROCESS.Start();
-                plugin_EXE_PROCESS.Dispose();
+                Process process = new Process();// creating process
+                process.StartInfo.FileName = "C:\\Users\\Public\\Documents\\EZ-Builder\\Plugins\\d42aefd8-17e4-470b-ae5a-fabdd747035d\\EvaluationSoftware_rev.2.4.1\\HVCDemoE.exe";
+                process.Start();
+                process.Dispose();
             }
             catch
             {
@@ -826,10 +822,10 @@ namespace OmronHVCP_Plugin
         {
             try
             {
-                Process plugin_EXE_PROCESS = new Process();// creating process
-                plugin_EXE_PROCESS.StartInfo.FileName = "C:\\Users\\Public\\Documents\\EZ-Builder\\Plugins\\d42aefd8-17e4-470b-ae5a-fabdd747035d";
-                plugin_EXE_PROCESS.Start();
-                plugin_EXE_PROCESS.Dispose();
+                Process process = new Process();// creating process
+                process.StartInfo.FileName = "C:\\Users\\Public\\Documents\\EZ-Builder\\Plugins\\d42aefd8-17e4-470b-ae5a-fabdd747035d";
+                process.Start();
+                process.Dispose();
             }
             catch
             {

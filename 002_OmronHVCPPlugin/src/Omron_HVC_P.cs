@@ -104,23 +104,21 @@ namespace OmronHVCP_Plugin
             argms = argms + " -o \"" + (optionList ?? "").Replace("\"", "").Replace("\\", "") + "\"";
             ProcessStartInfo start = new ProcessStartInfo();
             start.FileName = pythonpath + @"\python.exe";
-            start.Arguments = string.Format("{0}", argms);
+            start.Arguments = argms;
             start.RedirectStandardOutput = true;
             start.RedirectStandardError = true;
             start.UseShellExecute = false;
             start.CreateNoWindow = true;
-            Process process = new Process();
-            process.StartInfo = start;
             string myOutString = "";
             
             try
             {
-                using (Process process2 = Process.Start(start))
+                using (Process process = Process.Start(start))
                 {
                     // Standard error is drained alongside, so a script that writes a lot to it
                     // cannot block before standard output ends.
-                    process2.StandardError.ReadToEndAsync();
-                    using (StreamReader reader = process2.StandardOutput)
+                    process.StandardError.ReadToEndAsync();
+                    using (StreamReader reader = process.StandardOutput)
                     {
                         // Read the whole of standard output before the process is disposed.
                         myOutString = reader.ReadToEnd();
